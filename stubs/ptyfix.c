@@ -1,0 +1,25 @@
+/* Preload library for running the program on a pseudo-terminal: Mono's SerialPort.Open sets DTR
+   and RTS through TIOCMGET/TIOCMSET, which a pty refuses with ENOTTY. Where the real ioctl says
+   ENOTTY for the modem-line requests, this answers success (and no signals). */
+#define _GNU_SOURCE
+#include <dlfcn.h>
+#include <errno.h>
+#include <stdarg.h>
+#include <sys/ioctl.h>
+
+int ioctl(int fd, unsigned long request, ...)
+{
+    static int (*real_ioctl)(int, unsigned long, ...);
+    va_list ap;
+    va_start(ap, request);
+    void *arg = va_arg(ap, void *);
+    va_end(ap);
+    if (!real_ioctl) real_ioctl = (int (*)(int, unsigned long, ...))dlsym(RTLD_NEXT, "ioctl");
+    int r = real_ioctl(fd, request, arg);
+    if (r == -1 && errno == ENOTTY && (request == TIOCMGET || request == TIOCMSET || request == TIOCMBIS || request == TIOCMBIC))
+    {
+        if (request == TIOCMGET) *(int *)arg = 0;
+        return 0;
+    }
+    return r;
+}
