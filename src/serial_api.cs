@@ -572,11 +572,11 @@ namespace TempPatrol
                     {
                         if ((int)(dev_conn_scb[Dev_Conn_index].data_len) == 1)
                         {
-                            if (tbuffer[i] > 32768)
+                            if (tbuffer[i] >= 32768)
                             {
                                 // Single-register readings are signed 16-bit in tenths. Example:
-                                // raw 65526 gives (-65536 + 65526) / 10 = -1.0. A raw value of
-                                // exactly 32768 falls to the else branch and reads as +3276.8.
+                                // raw 65526 gives (-65536 + 65526) / 10 = -1.0, and raw 32768
+                                // gives -3276.8.
                                 DevInfo.dev_data[conn_subpacket_index * 96 + i] = Convert.ToSingle(-65536 + tbuffer[i]) / 10;
                             }
                             else
