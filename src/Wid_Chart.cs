@@ -740,7 +740,7 @@ namespace TempPatrol
                 {
                     start_index_in_dt = start_index - 2400 * new_mux;
                     // Aligns the cache start to a multiple of the step, so cached slots stay on
-                    // the same decimation grid that the area analysis maps back with slot * step.
+                    // the same decimation grid that the area analysis maps back with start + slot * step.
                     start_index_in_dt -= start_index_in_dt % new_mux;
                 }
                 else
@@ -807,10 +807,8 @@ namespace TempPatrol
             TimeSpan span = start_curve.Subtract(his_chart_para.his_start);
             int start_index = System.Convert.ToInt32(span.TotalSeconds / his_chart_para.sample_interval);
             int start_index_in_dt = 0;
-            // start_index is a table-row index, and cache_index_in_dt is a table row too, so this
-            // comparison holds only while the step is 1. With a larger step the product is larger
-            // than the row index.
-            if(start_index * his_chart_para.interaval_mux < his_chart_para.cache_index_in_dt)
+            // start_index is a table-row index, and cache_index_in_dt is a table row too.
+            if(start_index < his_chart_para.cache_index_in_dt)
             {
                 reload_flag = true;
                 if(start_index > 2400 * his_chart_para.interaval_mux)
@@ -830,7 +828,7 @@ namespace TempPatrol
                     start_curve = his_chart_para.his_start;
                 span = start_curve.Subtract(his_chart_para.his_start);
                 start_index = System.Convert.ToInt32(span.TotalSeconds / his_chart_para.sample_interval);
-                if(start_index * his_chart_para.interaval_mux >= his_chart_para.cache_index_in_dt + his_chart_para.cache_qty * his_chart_para.interaval_mux)
+                if(start_index >= his_chart_para.cache_index_in_dt + his_chart_para.cache_qty * his_chart_para.interaval_mux)
                 {
                     reload_flag = true;
                     if(start_index > 4800 * his_chart_para.interaval_mux)
@@ -2060,18 +2058,18 @@ namespace TempPatrol
         }
         /// <summary>
         /// Reports the value at each span edge and the min, max and mean between them for the
-        /// selected channel. Each slot index is multiplied by the step to get a table row, which
-        /// assumes the cache starts at row 0.
+        /// selected channel. Each slot index is multiplied by the step and added to the cache start
+        /// to get a table row.
         /// </summary>
         private void span_label_display()
         {
 
             int chn_index = listview_get_select();
             int x1 = ChartCurve[0].SignalPlot.GetPointNearestX(vSpan.X1).index;
-            x1 = his_chart_para.interaval_mux * x1;
+            x1 = his_chart_para.cache_index_in_dt + his_chart_para.interaval_mux * x1;
             String str = "左边界:" + DevInfo.dt_file_all.Rows[x1][2 + ChartCurve[chn_index].curve_index].ToString() + "\n";
             int x2 = ChartCurve[0].SignalPlot.GetPointNearestX(vSpan.X2).index;
-            x2 = his_chart_para.interaval_mux * x2;
+            x2 = his_chart_para.cache_index_in_dt + his_chart_para.interaval_mux * x2;
 
             str += "右边界:" + DevInfo.dt_file_all.Rows[x2][2 + ChartCurve[chn_index].curve_index].ToString() + "\n";
 
