@@ -9,9 +9,11 @@ here=$(cd "$(dirname "$0")" && pwd)
 export LD_PRELOAD="$here/ptyfix.so" MONO_IOMAP=all
 if [ "$1" = --device ]; then
   dotnet build "$here/device/device.csproj" -v q -nologo >/dev/null
-  socat PTY,link=/tmp/ttyTP,raw,echo=0 EXEC:"mono $here/device/bin/Debug/net48/device.exe $2 $3" &
-  socat_pid=$!
-  trap 'kill $socat_pid 2>/dev/null' EXIT
+  rm -f /tmp/ttyTP
+  # socat ends when the port is closed; start it again, so that the program can connect again
+  (while :; do socat PTY,link=/tmp/ttyTP,raw,echo=0 EXEC:"mono $here/device/bin/Debug/net48/device.exe $2 $3"; done) &
+  loop_pid=$!
+  trap 'kill $loop_pid; pkill -f "link=/tmp/ttyTP"' EXIT
   for _ in $(seq 50); do [ -e /tmp/ttyTP ] && break; sleep 0.1; done
   shift 3
 fi
