@@ -4,13 +4,14 @@ namespace TempPatrol
     class message
     {
         const int WM_USER = 0x0400;
-        public const int MEM_OPEN_FILE_FIN = WM_USER + 1;
-        public const int MEM_CHAR_UPDATE_NAME = WM_USER + 2;
-        public const int MEM_CHAR_UPDATE_EN = WM_USER + 3;
-        public const int MEM_START_REC_CMD = WM_USER + 4;
-        public const int MEM_REC_UPDATE_CMD = WM_USER + 5;
-        public const int MES_SAVE_PICTURE = WM_USER + 6;
-        public const int MES_PLOT_COLOR = WM_USER + 7;
-        public const int MES_STOP_REC_CMD = WM_USER + 8;
+        const int MEM_BASE = WM_USER + 0x1000;     //Mono内部使用WM_USER附近的消息号
+        public const int MEM_OPEN_FILE_FIN = MEM_BASE + 1;
+        public const int MEM_CHAR_UPDATE_NAME = MEM_BASE + 2;
+        public const int MEM_CHAR_UPDATE_EN = MEM_BASE + 3;
+        public const int MEM_START_REC_CMD = MEM_BASE + 4;
+        public const int MEM_REC_UPDATE_CMD = MEM_BASE + 5;
+        public const int MES_SAVE_PICTURE = MEM_BASE + 6;
+        public const int MES_PLOT_COLOR = MEM_BASE + 7;
+        public const int MES_STOP_REC_CMD = MEM_BASE + 8;
     }
 }
