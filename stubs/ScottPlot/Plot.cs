@@ -186,18 +186,18 @@ namespace ScottPlot
     // A class, not a namespace, so that "Renderable.Legend" resolves through "using ScottPlot;".
     public static class Renderable
     {
-    public class Legend
-    {
-        public bool IsVisible = true;
-        internal void Render(Graphics g, Plot plot, Font font)
+        public class Legend
         {
-            float y = plot.DataRect.Top + 4;
-            foreach (SignalPlot s in plot.Items<SignalPlot>().Where(s => s.IsVisible && !string.IsNullOrEmpty(s.Label)))
+            public bool IsVisible = true;
+            internal void Render(Graphics g, Plot plot, Font font)
             {
-                using (Brush b = new SolidBrush(s.Color)) g.DrawString(s.Label, font, b, plot.DataRect.Right - 110, y);
-                y += 14;
+                float y = plot.DataRect.Top + 4;
+                foreach (SignalPlot s in plot.Items<SignalPlot>().Where(s => s.IsVisible && !string.IsNullOrEmpty(s.Label)))
+                {
+                    using (Brush b = new SolidBrush(s.Color)) g.DrawString(s.Label, font, b, plot.DataRect.Right - 110, y);
+                    y += 14;
+                }
             }
         }
     }
-}
 }
