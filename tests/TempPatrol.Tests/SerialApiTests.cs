@@ -76,6 +76,7 @@ namespace TempPatrol.Tests
             Assert.True(serial_api.serial_check_device(port));
             Assert.Equal(model, DevInfo.dev_mode_serial);
             Assert.Equal(chn, DevInfo.dev_patrol_chn);
+            Assert.Equal(0, DevInfo.dev_patrol_UINT);
         }
 
         // Each channel holds the stand-in's reading of a moment during the read.
@@ -93,7 +94,6 @@ namespace TempPatrol.Tests
             using (SerialPort port = dev.Open())
             {
                 Identify(port, "MT500P", 8);
-                Assert.Equal(0, DevInfo.dev_patrol_sensors - 1);
                 DateTime before = DateTime.Now;
                 Assert.True(serial_api.serial_read_data(port));
                 AssertReadings(8, before, DateTime.Now, 0.05);
