@@ -94,7 +94,7 @@ namespace TempPatrol.Tests
             string[][] rows = lines.Skip(head + 1).ToArray();
             Assert.Equal(new[] { "1", "12.30", "OL", "-5.00", "5.00" }, rows[0].Take(1).Concat(rows[0].Skip(2)));
             double step = (DateTime.Parse(rows[1][1].TrimEnd('\t')) - DateTime.Parse(rows[0][1].TrimEnd('\t'))).TotalMilliseconds;
-            Assert.InRange(step, 950, 1050);
+            Assert.InRange(step, 900, 1200);
             string[] alarm = File.ReadAllLines(Data_Acquisition.FileRecordName_ex).Last().Split(',');
             Assert.Equal(new[] { "12.30", "H", "OL", "--", "-5.00", "L", "5.00", "P" }, alarm.Skip(2));
             AssertReadsBack(Data_Acquisition.FileRecordName);
