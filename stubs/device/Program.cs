@@ -59,8 +59,8 @@ namespace device
             if (function == model.read_code && off >= 0 && off < chn * model.data_len)
             {
                 double v = reading(off / model.data_len, DateTime.Now);
-                uint word32 = model.data_type == 1 ? BitConverter.ToUInt32(BitConverter.GetBytes((float)v), 0) : (uint)(int)Math.Round(v * 100);
                 if (model.data_len == 1) return (ushort)(short)Math.Round(v * 10);
+                uint word32 = model.data_type == 1 ? BitConverter.ToUInt32(BitConverter.GetBytes((float)v), 0) : (uint)(int)Math.Round(v * 100);
                 if (model.data_type == 1) return (ushort)(off % 2 == 0 ? word32 & 0xFFFF : word32 >> 16);
                 return (ushort)(off % 2 == 0 ? word32 >> 16 : word32 & 0xFFFF);
             }
