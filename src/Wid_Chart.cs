@@ -1214,8 +1214,8 @@ namespace TempPatrol
             else if(m.Msg == message.MEM_START_REC_CMD)
             {
                 listview_init();
-                rt_patorl_curve_init();
                 his_chart_para.status = false;
+                rt_patorl_curve_init();
                 rt_curve_para.status = true;
                 实时暂停ToolStripMenuItem.Enabled = true;
                 实时暂停ToolStripMenuItem.Text = "实时暂停";

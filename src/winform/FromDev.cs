@@ -764,22 +764,27 @@ namespace TempPatrol.winform
                 int crc = GlobalVar.crc16(buf, ptr);
                 buf[ptr++] = Convert.ToByte(crc % 256);
                 buf[ptr++] = Convert.ToByte((crc / 256) % 256);
-                // Unlike the other exchanges, this one has no try block. If the write or read
-                // throws, the mutex is not released.
+                // As in the other exchanges, a failed write or read ends the exchange as a failure
+                // and the mutex is still released.
                 DataComm.Comm_mux.WaitOne();
-
-                DataComm.serialPort_dev.Write(buf, 0, ptr);
-                Thread.Sleep(200);
-                int recieve = DataComm.serialPort_dev.BytesToRead;
-                if (recieve > 0 && recieve < 1024)
+                try
                 {
-                    DataComm.serialPort_dev.Read(buf, 0, recieve);
-                    if (GlobalVar.crc16(buf, recieve) == 0)
+                    DataComm.serialPort_dev.Write(buf, 0, ptr);
+                    Thread.Sleep(200);
+                    int recieve = DataComm.serialPort_dev.BytesToRead;
+                    if (recieve > 0 && recieve < 1024)
                     {
-                        int idx = 3;
-                        GlobalVar.Int16EndChange(buf,idx);
-                        record_qty =BitConverter.ToInt16(buf, idx);
+                        DataComm.serialPort_dev.Read(buf, 0, recieve);
+                        if (GlobalVar.crc16(buf, recieve) == 0)
+                        {
+                            int idx = 3;
+                            GlobalVar.Int16EndChange(buf,idx);
+                            record_qty =BitConverter.ToInt16(buf, idx);
+                        }
                     }
+                }
+                catch
+                {
                 }
                 if (record_qty == 0)
                 {

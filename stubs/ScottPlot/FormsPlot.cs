@@ -1,6 +1,7 @@
 // Stand-in for ScottPlot 4's Windows Forms control (see Plot.cs). It draws the Plot, tracks the
 // mouse for GetMouseCoordinates, lets the left button drag the nearer edge of a DragEnabled span
-// and raises RightClicked. No built-in pan or zoom.
+// and raises RightClicked. No built-in pan or zoom. It takes the focus when the pointer enters it,
+// so that the wheel over it reaches it under Mono too.
 using System;
 using System.Drawing;
 using System.Linq;
@@ -53,6 +54,12 @@ namespace ScottPlot
             Plot.height = Math.Max(1, Height);
             Invalidate();
             base.OnResize(e);
+        }
+
+        protected override void OnMouseEnter(EventArgs e)
+        {
+            Focus();
+            base.OnMouseEnter(e);
         }
 
         protected override void OnMouseDown(MouseEventArgs e)

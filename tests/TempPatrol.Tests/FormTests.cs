@@ -88,6 +88,40 @@ namespace TempPatrol.Tests
         }
 
         [Fact]
+        public void A_universal_recording_after_a_smaller_history_maps_every_live_curve()
+        {
+            Helpers.Start();
+            DevInfo.dev_universal_flag = true;
+            DateTime start = new DateTime(2026, 1, 1);
+            using (Wid_Chart chart = new Wid_Chart())
+            {
+                chart.Show();
+                for (int chn = 3; chn <= 8; chn += 5)
+                {
+                    DevInfo.dev_patrol_chn = chn;
+                    DevInfo.dev_patrol_start();
+                    for (int i = 0; i < chn; i++)
+                    {
+                        GlobalVar.chart_para.curve_en[i] = true;
+                        GlobalVar.chart_para.Ymin[i] = -i;
+                        GlobalVar.chart_para.Ymax[i] = 20 + i;
+                    }
+                    for (int i = 0; i < 5; i++)
+                        DevInfo.dt_file_all.Rows.Add(new object[] { (i + 1).ToString(), start.AddSeconds(i) }.Concat(Enumerable.Repeat("10.5", chn)).ToArray());
+                    GlobalVar.g_sendMessage((int)chart.Handle, chn == 3 ? message.MEM_OPEN_FILE_FIN : message.MEM_START_REC_CMD, "");
+                }
+                GlobalVar.g_sendMessage((int)chart.Handle, message.MEM_REC_UPDATE_CMD, "");
+                chartCurve[] curves = Helpers.Field<chartCurve[]>(chart, "ChartCurve");
+                for (int i = 0; i < 8; i++)
+                {
+                    Assert.True(curves[i].curve_visiable);
+                    Assert.Equal(1.0 / (20 + 2 * i), curves[i].SignalPlot.ScaleY, 9);
+                    Assert.Equal(i / (20.0 + 2 * i), curves[i].SignalPlot.OffsetY, 9);
+                }
+            }
+        }
+
+        [Fact]
         public void Area_analysis_reports_the_rows_under_the_span_after_the_cache_moved()
         {
             Helpers.Start();
