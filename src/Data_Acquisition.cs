@@ -614,7 +614,7 @@ namespace TempPatrol
                                         write_CSV_sub(dr);
                                     }
                                 }//for(o<5)
-                                write_CSV_post();//写入文件             
+                                write_CSV_post().Wait();//写入文件             
                             }
                             else
                             {
@@ -665,7 +665,7 @@ namespace TempPatrol
                                         }
                                     }
                                     DevInfo.dt_file_all.Rows.Add(dr);
-                                    write_CSV(dr);
+                                    write_CSV(dr).Wait();
                                 }
                             }
                             // Views are notified after every due tick, including ticks that add no
@@ -674,6 +674,14 @@ namespace TempPatrol
                             GlobalVar.g_sendMessage(GlobalVar.Chart_handler, message.MEM_REC_UPDATE_CMD, "update");
                             GlobalVar.g_sendMessage(GlobalVar.file_handler, message.MEM_REC_UPDATE_CMD, "update");
                         }
+                    }
+                    catch (AggregateException)
+                    {
+                        // A write that failed (the writers' tasks) ends the recording and tells the
+                        // main window, as a lost link does, so rows do not go missing from the file
+                        // unseen.
+                        data_acquistion_stop();
+                        GlobalVar.g_sendMessage(GlobalVar.main_ptr, message.MES_STOP_REC_CMD, "stop");
                     }
                     catch { }
                 }

@@ -401,14 +401,14 @@ namespace TempPatrol
                         text = Properties.Resources.ResourceManager.GetString("Wid_Chart." + item.Name);
                         // Only non-empty resource strings replace the designer text, and nested
                         // controls are searched just one level deep.
-                        if(text != "") item.Text = text;
+                        if(!string.IsNullOrEmpty(text)) item.Text = text;
                     }
                     else
                     {
                         foreach(Control ctrl in item.Controls)
                         {
                             text = Properties.Resources.ResourceManager.GetString("Wid_Chart." + ctrl.Name);
-                            if(text != "") ctrl.Text = text;
+                            if(!string.IsNullOrEmpty(text)) ctrl.Text = text;
                         }
                     }
                 }
@@ -564,15 +564,15 @@ namespace TempPatrol
             DateTime end_timestamp = Convert.ToDateTime(DevInfo.dt_file_all.Rows[his_chart_para.his_data_total - 1]["SampleTIme"]);
             TimeSpan timespan = end_timestamp.Subtract(start_timestamp);
             // The average step is the whole time span divided by the number of gaps, Count - 1.
-            // Example: 3601 rows spanning 3600 s give 1.0 s. A file with one row divides by zero
-            // here.
-            double totalSeconds = timespan.TotalSeconds / (DevInfo.dt_file_all.Rows.Count - 1);
+            // Example: 3601 rows spanning 3600 s give 1.0 s. A file with one row has no gap and
+            // takes 1 s.
+            double totalSeconds = DevInfo.dt_file_all.Rows.Count > 1 ? timespan.TotalSeconds / (DevInfo.dt_file_all.Rows.Count - 1) : 1;
             // Rounds the step to whole milliseconds, with 0.4 added before the int conversion.
             // Example: 0.4996 s becomes 499.6 + 0.4 = 500 ms.
             int totalMilliseconds = Convert.ToInt32(totalSeconds * 1000 + 0.4);
             his_chart_para.sample_interval = (float)Convert.ToSingle(totalMilliseconds) / 1000;
             label3.Text = his_chart_para.sample_interval.ToString();
-            his_chart_para.his_end = start_timestamp.AddSeconds((totalSeconds) * DevInfo.dt_file_all.Rows.Count - 1);
+            his_chart_para.his_end = start_timestamp.AddSeconds((totalSeconds) * (DevInfo.dt_file_all.Rows.Count - 1));
 
 
             //历史通道波形重新初始化,采用不同的点数，不同的qty和sample_inteval
@@ -598,7 +598,7 @@ namespace TempPatrol
             // OLE Automation date. Example: a 0.5 s step is 5,000,000 ticks, giving 172800 samples
             // per day.
             double cnt = (double)8.64E+11 / (st = TimeSpan.FromSeconds(0.01)).Ticks;       //时间戳要备份最初值，不能经常变化。
-            DateTime temp1 = Convert.ToDateTime(DevInfo.dt_file_all.Rows[his_chart_para.interaval_mux]["SampleTIme"]);
+            DateTime temp1 = Convert.ToDateTime(DevInfo.dt_file_all.Rows[Math.Min(his_chart_para.interaval_mux, DevInfo.dt_file_all.Rows.Count - 1)]["SampleTIme"]);
             double cnt2 = (double)8.64E+11 / (st = TimeSpan.FromSeconds(his_chart_para.interaval_mux * his_chart_para.sample_interval)).Ticks;
 
             //经过验证，还是cnt2算出来的适用于不同点之间
@@ -735,7 +735,7 @@ namespace TempPatrol
                 start_curve = DateTime.FromOADate(formsPlot1.Plot.GetAxisLimits().XMax);
                 if(start_curve > his_chart_para.his_end)
                     start_curve = his_chart_para.his_end;
-                index_next = System.Convert.ToInt32(span.TotalSeconds / his_chart_para.sample_interval);
+                index_next = System.Convert.ToInt32(start_curve.Subtract(his_chart_para.his_start).TotalSeconds / his_chart_para.sample_interval);
                 if(index_next + 2400 * new_mux < his_chart_para.his_data_total)
                 {
                     start_index_in_dt = start_index - 2400 * new_mux;
@@ -876,7 +876,8 @@ namespace TempPatrol
 
         /// <summary>
         /// Sets scoll_lock so that setting the scrollbar here does not run the scroll handler and
-        /// move the view a second time. The handler clears the lock itself.
+        /// move the view a second time. The lock is cleared at the end, also when the value did
+        /// not change and the handler did not run.
         /// </summary>
         private void scoll_val_update()
         {
@@ -908,6 +909,7 @@ namespace TempPatrol
                 hScrollBar1.Maximum = 0;
                 hScrollBar1.Value = 0;
             }
+            scoll_lock = false;
         }
         /// <summary>
         /// Changes the tick spacing while keeping mid_pos at the same relative place in the window,
@@ -1190,7 +1192,7 @@ namespace TempPatrol
             {
                 listview_init();
                 // Chart_Open_Init reads row 0 and the last row of the table, so it needs a loaded
-                // table with at least two rows.
+                // table with at least one row.
                 Chart_Open_Init();
                 his_chart_para.status = true;
                 rt_curve_para.status = false;
@@ -1384,6 +1386,7 @@ namespace TempPatrol
                 // The curve offset above was set from this same row, so the X offset and start
                 // stay in step with the copied data.
                 start_tm = Convert.ToDateTime(DevInfo.dt_file_all.Rows[index_start][1]);
+                rt_curve_para.cache_index_in_dt = index_start;
                 rt_curve_para.cache_qty = 7200;
             }
 
@@ -1672,7 +1675,7 @@ namespace TempPatrol
         {
             if(his_chart_para.status)
             {
-                if(btn_axis_set.Text == "编辑")
+                if(!numericUpDown_axis_mux.Enabled)
                 {
                     btn_axis_set.Text = "确定";
                     numericUpDown_axis_mux.Enabled = true;
@@ -1702,7 +1705,7 @@ namespace TempPatrol
             }
             else if(rt_curve_para.status && rt_curve_para.sample_interval < 1.0)
             {
-                if(btn_axis_set.Text == "编辑")
+                if(!numericUpDown_axis_mux.Enabled)
                 {
                     btn_axis_set.Text = "确定";
                     numericUpDown_axis_mux.Enabled = true;
@@ -1830,6 +1833,7 @@ namespace TempPatrol
                     rt_chart_en_reload();
                 }
             }
+            frm.Dispose();
         }
 
         private void btn_chn_name_Click(object sender, EventArgs e)
@@ -1840,6 +1844,7 @@ namespace TempPatrol
             {
                 listview_init();
             }
+            frm.Dispose();
         }
 
         private void btn_rt_stop_Click(object sender, EventArgs e)
@@ -1912,7 +1917,7 @@ namespace TempPatrol
                 {
                     int chn_index = listview_get_select();
 
-                    if(btn_yasix_update.Text == "编辑")
+                    if(!txt_Ymin.Enabled)
                     {
                         btn_yasix_update.Text = "确定";
                         txt_Ymin.Enabled = true;
@@ -1988,7 +1993,7 @@ namespace TempPatrol
                     checkBox_All.Visible = false;
                     int chn_index = listview_get_select();
 
-                    if(btn_yasix_update.Text == "编辑")
+                    if(!txt_Ymin.Enabled)
                     {
                         btn_yasix_update.Text = "确定";
                         txt_Ymin.Enabled = true;

@@ -601,15 +601,15 @@ namespace TempPatrol
                             {
                                 int tdot = i * 2;
                                 byte[] tByte = new byte[4];
-                                tByte[1] = Convert.ToByte(tbuffer[tdot] / 256);
+                                tByte[3] = Convert.ToByte(tbuffer[tdot] / 256);
                                 // Each 32-bit float is two registers, high word first; the high
-                                // word's bytes land at tByte[0..1] and the low word's at
-                                // tByte[2..3], so within each word the low byte comes first. NaN
+                                // word's bytes land at tByte[2..3] and the low word's at
+                                // tByte[0..1], little-endian as BitConverter reads it. NaN
                                 // is stored as float.MaxValue, so consumers see an out-of-range
                                 // value and not a NaN.
-                                tByte[0] = Convert.ToByte(tbuffer[tdot] % 256);
-                                tByte[3] = Convert.ToByte(tbuffer[tdot + 1] / 256);
-                                tByte[2] = Convert.ToByte(tbuffer[tdot + 1] % 256);
+                                tByte[2] = Convert.ToByte(tbuffer[tdot] % 256);
+                                tByte[1] = Convert.ToByte(tbuffer[tdot + 1] / 256);
+                                tByte[0] = Convert.ToByte(tbuffer[tdot + 1] % 256);
                                 float fw = BitConverter.ToSingle(tByte, 0);
                                 if (float.IsNaN(fw))
                                     DevInfo.dev_data[conn_subpacket_index * 48 + i] = float.MaxValue;

@@ -105,14 +105,16 @@ namespace TempPatrol.winform
 
         private void btn_chn_en_Click(object sender, EventArgs e)
         {
-            if (new chnEn().ShowDialog(this) == DialogResult.OK)
-                GlobalVar.g_sendMessage(GlobalVar.Chart_handler, message.MEM_CHAR_UPDATE_EN, "en");
+            using (chnEn frm = new chnEn())
+                if (frm.ShowDialog(this) == DialogResult.OK)
+                    GlobalVar.g_sendMessage(GlobalVar.Chart_handler, message.MEM_CHAR_UPDATE_EN, "en");
         }
 
         private void btn_chn_name_Click(object sender, EventArgs e)
         {
-            if (new ChnName().ShowDialog(this) == DialogResult.OK)
-                GlobalVar.g_sendMessage(GlobalVar.Chart_handler, message.MEM_CHAR_UPDATE_NAME, "name");
+            using (ChnName frm = new ChnName())
+                if (frm.ShowDialog(this) == DialogResult.OK)
+                    GlobalVar.g_sendMessage(GlobalVar.Chart_handler, message.MEM_CHAR_UPDATE_NAME, "name");
         }
 
         private void btn_save_picture_Click(object sender, EventArgs e)
@@ -158,10 +160,10 @@ namespace TempPatrol.winform
 
         protected override void WndProc(ref Message m)
         {
-            //通讯中断，采集线程已停止记录
+            //通讯中断或写文件失败，采集线程已停止记录
             if (m.Msg == message.MES_STOP_REC_CMD)
             {
-                stop_reason = lang("记录已停止: 通讯中断", "Recording stopped: link lost");
+                stop_reason = DataComm.dev_conn_status ? lang("记录已停止: 写文件失败", "Recording stopped: file write failed") : lang("记录已停止: 通讯中断", "Recording stopped: link lost");
                 status_update();
             }
             base.WndProc(ref m);

@@ -229,6 +229,7 @@ namespace TempPatrol.winform
             lvi.SubItems.Add(record_list[index].interval.ToString());
             lvi.SubItems.Add(record_list[index].num.ToString());
             lvi.SubItems.Add("0%");
+            lvi.Name = index.ToString();
             listView1.Items.Add(lvi);
         }
         private void btn_list_read_Click(object sender, EventArgs e)
@@ -236,7 +237,7 @@ namespace TempPatrol.winform
             listView1.Items.Clear();
             // Slots are filled by device index, but rows are added only for entries that were read
             // successfully. After a failed read, row numbers and record_list slots no longer line
-            // up.
+            // up, so each row keeps its slot number as its Name.
             record_qty = WS3x_read_file_qty();
             if (record_qty >0)
             {
@@ -379,6 +380,7 @@ namespace TempPatrol.winform
             // The port mutex is held for the whole download of every selected file, so no other
             // request can interleave with the data stream. It is released only after
             // recode_read_status is cleared.
+            StreamWriter streamWriter = null;
             DataComm.Comm_mux.WaitOne();
             Thread.Sleep(500);
             try
@@ -408,9 +410,10 @@ namespace TempPatrol.winform
                     // read.
                     record_read_index = file;
                     record_file_readed = 0;
+                    recieve_fail = 0;
                     string tmpstr = Convert.ToDateTime(record_list[file].time).ToString("yyyyMMddHHmmss");
                     FileStream fileStream = new FileStream(file_positsion + "\\" + tmpstr + ".CSV", FileMode.Create, FileAccess.Write);
-                    StreamWriter streamWriter = new StreamWriter(fileStream, System.Text.Encoding.Default);
+                    streamWriter = new StreamWriter(fileStream, System.Text.Encoding.Default);
                     Thread.Sleep(100);
                     while (true)
                     {
@@ -537,6 +540,8 @@ namespace TempPatrol.winform
             }
             catch
             {
+                // The file being written is closed, so what arrived stays in it.
+                streamWriter?.Close();
             }
             recode_read_status = false;
             DataComm.Comm_mux.ReleaseMutex();
@@ -547,6 +552,7 @@ namespace TempPatrol.winform
         /// </summary>
         private void record_info_read()
         {
+            StreamWriter streamWriter = null;
             DataComm.Comm_mux.WaitOne();
             Thread.Sleep(500);
             try
@@ -571,7 +577,7 @@ namespace TempPatrol.winform
                     record_file_readed = 0;
                     string tmpstr = Convert.ToDateTime(record_list[file].time).ToString("yyyyMMddHHmmss");
                     FileStream fileStream = new FileStream(file_positsion + "\\" + tmpstr + ".CSV", FileMode.Create, FileAccess.Write);
-                    StreamWriter streamWriter = new StreamWriter(fileStream, System.Text.Encoding.Default);
+                    streamWriter = new StreamWriter(fileStream, System.Text.Encoding.Default);
                     string str = "";
                     int i=0;
                     DateTime time = DateTime.Now;
@@ -622,9 +628,9 @@ namespace TempPatrol.winform
                             if ((recieve & 0x001) > 0) recieve--;
                             int len = recieve/(record_list[file].chn * 2);
                             len *= record_list[file].chn * 2;
-                            // This cap is not rounded to a multiple of chn*2, so a block cut at
-                            // 2048 bytes can end partway through a sample.
-                            if (len > 2048) len = 2048;
+                            // The cap is rounded down to whole samples, so a block cut at 2048
+                            // bytes ends on a sample boundary.
+                            if (len > 2048) len = 2048 / (record_list[file].chn * 2) * (record_list[file].chn * 2);
                             DataComm.serialPort_dev.Read(buf, 0, len);
                             int ptr = 0;
                             for (int j = 0; j < len / (record_list[file].chn * 2); j++)
@@ -658,11 +664,8 @@ namespace TempPatrol.winform
                         }
                         else
                         {
-                            if (record_file_readed > 0)
-                            {
-                                streamWriter.Close();
-                                fileStream.Close();
-                            }
+                            streamWriter.Close();
+                            fileStream.Close();
                             break;
                         }
                     }
@@ -672,6 +675,7 @@ namespace TempPatrol.winform
             }
             catch
             {
+                streamWriter?.Close();
             }
             recode_read_status = false;
             DataComm.Comm_mux.ReleaseMutex();
@@ -681,18 +685,21 @@ namespace TempPatrol.winform
         {
             int  i;
             int check = 0;
-            // Row i's checkbox is copied onto record_list[i]. This relies on rows and slots
-            // sharing the same order.
+            // Each row's checkbox is copied onto the slot named by the row. Slots without a row
+            // (a failed info read, or an earlier, longer list) are unchecked first.
+            for (i = 0; i < 64; i++)
+                record_list[i].check = false;
             for (i = 0; i < listView1.Items.Count; i++)
             {
+                int slot = int.Parse(listView1.Items[i].Name);
                 if (listView1.Items[i].Checked)
                 {
-                    record_list[i].check = true;
+                    record_list[slot].check = true;
                     check++;
                 }
                 else
                 {
-                    record_list[i].check = false;
+                    record_list[slot].check = false;
                 }
             }
             if (check == 0)
@@ -804,7 +811,7 @@ namespace TempPatrol.winform
             {
                 // The progress percentage divides by num of the recording being read. The
                 // downloader skips recordings with num 0, so it is never the divisor here.
-                listView1.Items[record_read_index].SubItems[7].Text = (record_file_readed * 100 / record_list[record_read_index].num).ToString() + "%";
+                listView1.Items[record_read_index.ToString()].SubItems[7].Text = (record_file_readed * 100 / record_list[record_read_index].num).ToString() + "%";
             }
             else
             {

@@ -61,7 +61,6 @@ namespace device
                 double v = reading(off / model.data_len, DateTime.Now);
                 if (model.data_len == 1) return (ushort)(short)Math.Round(v * 10);
                 uint word32 = model.data_type == 1 ? BitConverter.ToUInt32(BitConverter.GetBytes((float)v), 0) : (uint)(int)Math.Round(v * 100);
-                if (model.data_type == 1) return (ushort)(off % 2 == 0 ? word32 & 0xFFFF : word32 >> 16);
                 return (ushort)(off % 2 == 0 ? word32 >> 16 : word32 & 0xFFFF);
             }
             if (model.universal_flag && function == 4 && addr >= 0x20 && addr < 0x20 + chn)

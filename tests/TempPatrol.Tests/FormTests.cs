@@ -53,6 +53,47 @@ namespace TempPatrol.Tests
         }
 
         [Fact]
+        public void FromDev_rows_after_a_failed_info_read_download_and_show_their_own_recording()
+        {
+            Helpers.Start();
+            string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "fromdev" + Guid.NewGuid().ToString("N"))).FullName;
+            using (Instrument dev = new Instrument("WT100", 4))
+            using (winform.FromDev frm = new winform.FromDev())
+            {
+                Assert.True(DataComm.serial_open(dev.Port));
+                try
+                {
+                    frm.Show();
+                    // the list as btn_list_read_Click leaves it when the info read of recording 1 fails
+                    for (int i = 1; i < 3; i++)
+                    {
+                        Assert.True((bool)Helpers.Call(frm, "WS3x_read_file_info", i));
+                        Helpers.Call(frm, "WS3x_Item_insert", i);
+                    }
+                    ListView list = Helpers.Field<ListView>(frm, "listView1");
+                    list.Items[0].Checked = true;
+                    // the folder dialog is cancelled once the checks are taken
+                    using (Timer close = new Timer { Interval = 500 })
+                    {
+                        close.Tick += (s, e) => { foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray()) f.Close(); };
+                        close.Start();
+                        Helpers.Call(frm, "btn_info_read_Click", null, EventArgs.Empty);
+                    }
+                    frm.file_positsion = dir;
+                    Helpers.Call(frm, "WS3x_record_info_read");
+                    Assert.Equal(new[] { "20261102093000.CSV" }, Directory.GetFiles(dir).Select(Path.GetFileName));
+                    frm.recode_read_status = true;
+                    Helpers.Call(frm, "timer1_Tick", null, EventArgs.Empty);
+                    Assert.Equal(new[] { "100%", "0%" }, list.Items.Cast<ListViewItem>().Select(row => row.SubItems[7].Text));
+                }
+                finally
+                {
+                    DataComm.serial_close();
+                }
+            }
+        }
+
+        [Fact]
         public void Main_window_hosts_the_chart_records_from_the_instrument_and_hears_a_lost_link()
         {
             Helpers.Start();
@@ -145,6 +186,71 @@ namespace TempPatrol.Tests
                 Assert.True(x1 > 2400);
                 string[] label = Helpers.Field<ScottPlot.Plottable.Annotation>(chart, "Ann").Label.Split('\n');
                 Assert.Equal(new[] { "左边界:" + x1, "右边界:" + x2, "最大值:" + x2.ToString("F2"), "最小值:" + x1.ToString("F2"), "平均值:" + ((x1 + x2) / 2.0).ToString("F2"), "" }, label);
+            }
+        }
+
+        // A table of one channel holding its row numbers, from 2026-01-01 one second apart.
+        static DateTime Table(int rows)
+        {
+            Helpers.Start();
+            DevInfo.dev_patrol_chn = 1;
+            DevInfo.dev_universal_flag = false;
+            DevInfo.dev_patrol_start();
+            GlobalVar.chart_para.curve_en[0] = true;
+            DateTime start = new DateTime(2026, 1, 1);
+            for (int i = 0; i < rows; i++)
+                DevInfo.dt_file_all.Rows.Add((i + 1).ToString(), start.AddSeconds(i), i.ToString());
+            return start;
+        }
+
+        [Fact]
+        public void Live_view_of_a_long_table_appends_only_the_new_rows()
+        {
+            DateTime start = Table(7300);
+            using (Wid_Chart chart = new Wid_Chart())
+            {
+                chart.Show();
+                GlobalVar.g_sendMessage((int)chart.Handle, message.MEM_START_REC_CMD, "start");
+                DevInfo.dt_file_all.Rows.Add("7301", start.AddSeconds(7300), "7300");
+                GlobalVar.g_sendMessage((int)chart.Handle, message.MEM_REC_UPDATE_CMD, "update");
+                double[] values = Helpers.Field<chartCurve[]>(chart, "ChartCurve")[0].Values;
+                Assert.Equal(new double[] { 100, 7299, 7300, 0 }, new[] { values[0], values[7199], values[7200], values[7201] });
+            }
+        }
+
+        [Fact]
+        public void A_file_of_one_row_opens_at_one_second()
+        {
+            Table(1);
+            using (Wid_Chart chart = new Wid_Chart())
+            {
+                chart.Show();
+                GlobalVar.g_sendMessage((int)chart.Handle, message.MEM_OPEN_FILE_FIN, "open");
+                Assert.Equal(1.0, chart.his_interval_get());
+            }
+        }
+
+        [Fact]
+        public void English_edit_buttons_enter_edit_mode_first()
+        {
+            Table(20);
+            bool language = GlobalVar.language;
+            GlobalVar.language = false;
+            try
+            {
+                using (Wid_Chart chart = new Wid_Chart())
+                {
+                    chart.Show();
+                    GlobalVar.g_sendMessage((int)chart.Handle, message.MEM_OPEN_FILE_FIN, "open");
+                    Helpers.Call(chart, "btn_axis_set_Click", null, EventArgs.Empty);
+                    Assert.True(Helpers.Field<NumericUpDown>(chart, "numericUpDown_axis_mux").Enabled);
+                    Helpers.Call(chart, "btn_yasix_update_Click", null, EventArgs.Empty);
+                    Assert.True(Helpers.Field<TextBox>(chart, "txt_Ymin").Enabled);
+                }
+            }
+            finally
+            {
+                GlobalVar.language = language;
             }
         }
     }

@@ -119,6 +119,27 @@ namespace TempPatrol.Tests
         }
 
         [Fact]
+        public void A_failed_file_write_stops_the_recording()
+        {
+            Poll(1, false, 0, 1, 20f);
+            Data_Acquisition.collect_interval = 2;
+            Assert.True(Data_Acquisition.data_acquistion_start());
+            string file = Data_Acquisition.FileRecordName;
+            File.Delete(file);
+            Directory.CreateDirectory(file);
+            try
+            {
+                Assert.True(Helpers.WaitFor(() => !Data_Acquisition.data_collect_start, 5000));
+            }
+            finally
+            {
+                Data_Acquisition.data_acquistion_stop();
+                DataComm.dev_conn_status = false;
+                Directory.Delete(file);
+            }
+        }
+
+        [Fact]
         public void Files_that_are_not_recordings_change_nothing()
         {
             Helpers.Start();
