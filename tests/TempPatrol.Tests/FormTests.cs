@@ -44,42 +44,18 @@ namespace TempPatrol.Tests
                         Assert.Equal(new[] { (i + 1).ToString(), time }.Concat(values), lines[3 + i].Split(','));
                     }
                     Assert.Contains("OL", lines[3 + 3]);
-                }
-                finally
-                {
-                    DataComm.serial_close();
-                }
-            }
-        }
-
-        [Fact]
-        public void FromDev_rows_after_a_failed_info_read_download_and_show_their_own_recording()
-        {
-            Helpers.Start();
-            string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "fromdev" + Guid.NewGuid().ToString("N"))).FullName;
-            using (Instrument dev = new Instrument("WT100", 4))
-            using (winform.FromDev frm = new winform.FromDev())
-            {
-                Assert.True(DataComm.serial_open(dev.Port));
-                try
-                {
-                    frm.Show();
-                    // the list as btn_list_read_Click leaves it when the info read of recording 1 fails
-                    for (int i = 1; i < 3; i++)
-                    {
-                        Assert.True((bool)Helpers.Call(frm, "WS3x_read_file_info", i));
-                        Helpers.Call(frm, "WS3x_Item_insert", i);
-                    }
-                    ListView list = Helpers.Field<ListView>(frm, "listView1");
+                    // the list as btn_list_read_Click leaves it when the info read of recording 1 fails:
+                    // the checked row and its progress stay with recording 2
+                    list.Items.Clear();
+                    for (int i = 1; i < 3; i++) Helpers.Call(frm, "WS3x_Item_insert", i);
                     list.Items[0].Checked = true;
-                    // the folder dialog is cancelled once the checks are taken
-                    using (Timer close = new Timer { Interval = 500 })
+                    using (Timer close = new Timer { Interval = 500 })      // cancels the folder dialog
                     {
                         close.Tick += (s, e) => { foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray()) f.Close(); };
                         close.Start();
                         Helpers.Call(frm, "btn_info_read_Click", null, EventArgs.Empty);
                     }
-                    frm.file_positsion = dir;
+                    File.Delete(Path.Combine(dir, "20261101080000.CSV"));
                     Helpers.Call(frm, "WS3x_record_info_read");
                     Assert.Equal(new[] { "20261102093000.CSV" }, Directory.GetFiles(dir).Select(Path.GetFileName));
                     frm.recode_read_status = true;
@@ -165,14 +141,7 @@ namespace TempPatrol.Tests
         [Fact]
         public void Area_analysis_reports_the_rows_under_the_span_after_the_cache_moved()
         {
-            Helpers.Start();
-            DevInfo.dev_patrol_chn = 1;
-            DevInfo.dev_universal_flag = false;
-            DevInfo.dev_patrol_start();
-            GlobalVar.chart_para.curve_en[0] = true;
-            DateTime start = new DateTime(2026, 1, 1);
-            for (int i = 0; i < 10000; i++)
-                DevInfo.dt_file_all.Rows.Add((i + 1).ToString(), start.AddSeconds(i), i.ToString());
+            DateTime start = Table(10000);
             using (Wid_Chart chart = new Wid_Chart())
             {
                 chart.Show();
