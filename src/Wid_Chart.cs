@@ -141,7 +141,6 @@ namespace TempPatrol
 
                         double ChartCurve_max = ChartCurve[chn_index].get_ymax();
                         double ChartCurve_min = ChartCurve[chn_index].get_ymin();
-                        double delta_ver = (ChartCurve_max - ChartCurve_min) / 4;
                         if(val > 0)
                         {
                             // In universal mode each channel keeps its own range and shares a 0..1
@@ -181,7 +180,6 @@ namespace TempPatrol
 
                             double ChartCurve_max = ChartCurve[chn_index].get_ymax();
                             double ChartCurve_min = ChartCurve[chn_index].get_ymin();
-                            double delta_ver = (ChartCurve_max - ChartCurve_min) / 4;
                             if(val > 0)
                             {
                                 double MaxY = (ChartCurve_max - ChartCurve_min) * mouseY / 2 + ChartCurve_min;
@@ -204,7 +202,6 @@ namespace TempPatrol
                     {
                         double ChartCurve_max = formsPlot1.Plot.GetAxisLimits().YMax;
                         double ChartCurve_min = formsPlot1.Plot.GetAxisLimits().YMin;
-                        double delta_ver = (ChartCurve_max - ChartCurve_min) / 4;
                         // The mouse position is turned into a fraction of the shared axis range,
                         // which then anchors the zoom.
                         double percent = (mouseY - ChartCurve_min) / (ChartCurve_max - ChartCurve_min);
@@ -570,7 +567,7 @@ namespace TempPatrol
             // Rounds the step to whole milliseconds, with 0.4 added before the int conversion.
             // Example: 0.4996 s becomes 499.6 + 0.4 = 500 ms.
             int totalMilliseconds = Convert.ToInt32(totalSeconds * 1000 + 0.4);
-            his_chart_para.sample_interval = (float)Convert.ToSingle(totalMilliseconds) / 1000;
+            his_chart_para.sample_interval = Convert.ToSingle(totalMilliseconds) / 1000;
             label3.Text = his_chart_para.sample_interval.ToString();
             his_chart_para.his_end = start_timestamp.AddSeconds((totalSeconds) * (DevInfo.dt_file_all.Rows.Count - 1));
 
@@ -591,15 +588,13 @@ namespace TempPatrol
                 his_chart_para.over_data_flag = true;
 
             }
-            TimeSpan st;
-
             // 8.64E+11 is the number of 100 ns ticks in a day, so dividing it by the ticks of one
             // sample step gives samples per day, the rate unit a signal plot needs when X is an
             // OLE Automation date. Example: a 0.5 s step is 5,000,000 ticks, giving 172800 samples
             // per day.
-            double cnt = (double)8.64E+11 / (st = TimeSpan.FromSeconds(0.01)).Ticks;       //时间戳要备份最初值，不能经常变化。
+            double cnt = 8.64E+11 / TimeSpan.FromSeconds(0.01).Ticks;       //时间戳要备份最初值，不能经常变化。
             DateTime temp1 = Convert.ToDateTime(DevInfo.dt_file_all.Rows[Math.Min(his_chart_para.interaval_mux, DevInfo.dt_file_all.Rows.Count - 1)]["SampleTIme"]);
-            double cnt2 = (double)8.64E+11 / (st = TimeSpan.FromSeconds(his_chart_para.interaval_mux * his_chart_para.sample_interval)).Ticks;
+            double cnt2 = 8.64E+11 / TimeSpan.FromSeconds(his_chart_para.interaval_mux * his_chart_para.sample_interval).Ticks;
 
             //经过验证，还是cnt2算出来的适用于不同点之间
             if(temp1.Subtract(start_timestamp).TotalMilliseconds < 10)
@@ -788,7 +783,7 @@ namespace TempPatrol
             TimeSpan ts = TimeSpan.FromSeconds(his_chart_para.interaval_mux * his_chart_para.sample_interval);
             // The rate must match the new step, or the curve would be stretched in time against
             // the axis.
-            double cnt = (double)8.64E+11 / ts.Ticks;
+            double cnt = 8.64E+11 / ts.Ticks;
             for(n1 = 0; n1 < his_chart_para.vaild_cnt; n1++)
             {
                 ChartCurve[n1].SignalPlot.OffsetX = start_tm;
@@ -1308,8 +1303,7 @@ namespace TempPatrol
             formsPlot1.Plot.Clear();
             universal_pre_handler();
 
-            TimeSpan st;
-            double sampe_rate = (double)8.64E+11 / (st = TimeSpan.FromSeconds(rt_curve_para.sample_interval)).Ticks;       //时间戳要备份最初值，不能经常变化。
+            double sampe_rate = 8.64E+11 / TimeSpan.FromSeconds(rt_curve_para.sample_interval).Ticks;       //时间戳要备份最初值，不能经常变化。
 
             DateTime start_tm;
             if(DevInfo.dt_file_all.Rows.Count == 0)
@@ -1318,8 +1312,6 @@ namespace TempPatrol
                 start_tm = Convert.ToDateTime(DevInfo.dt_file_all.Rows[0][1]);
             else
                 start_tm = Convert.ToDateTime(DevInfo.dt_file_all.Rows[DevInfo.dt_file_all.Rows.Count - 7200][1]);
-
-            double new_cnt = sampe_rate;
 
             int num_chn = DevInfo.file_patrol_chn;
             if(num_chn > max_curve_cnt)
@@ -1346,7 +1338,7 @@ namespace TempPatrol
                     index_chn = n2;
                 }
                 ChartCurve[n1].Values = new double[10000];
-                ChartCurve[n1].SignalPlot = formsPlot1.Plot.AddSignal(ChartCurve[n1].Values, new_cnt);
+                ChartCurve[n1].SignalPlot = formsPlot1.Plot.AddSignal(ChartCurve[n1].Values, sampe_rate);
                 ChartCurve[n1].SignalPlot.Color = GlobalVar.chart_para.curve_color[index_chn];
                 ChartCurve[n1].SignalPlot.Smooth = false;
                 ChartCurve[n1].SignalPlot.LineStyle = LineStyle.Solid;
@@ -1813,8 +1805,7 @@ namespace TempPatrol
 
             if(res == DialogResult.OK)
             {
-                string s = dlg.FileName;
-                formsPlot1.Plot.SaveFig(s);
+                formsPlot1.Plot.SaveFig(dlg.FileName);
             }
         }
 
@@ -2092,7 +2083,7 @@ namespace TempPatrol
                     min = val;
             }
 
-            // The mean divides by the number of rows read, inclusive of both edges. Example: rows
+            // The mid divides by the number of rows read, inclusive of both edges. Example: rows
             // 10..19 divide by 10.
             mid /= x2 - x1 + 1;
 

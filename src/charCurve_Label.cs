@@ -13,7 +13,7 @@ namespace TempPatrol
             label = new string[count];
             for (int i = 0; i < count; i++)
             {
-                DateTime t = start.AddSeconds((double)i * seconds);
+                DateTime t = start.AddSeconds(i * seconds);
                 pose[i] = t.ToOADate();
                 label[i] = t.ToString("HH:mm:ss");
             }

@@ -284,7 +284,6 @@ namespace TempPatrol
         //匹配设备的类型
         public static bool check_device_info(byte[] mbuffer, int length, ushort crc)
         {
-            ushort dev_crc = crc;
             bool test = false;
             //检查收到的类型
             if (length > 0 && length < 128)
@@ -293,7 +292,7 @@ namespace TempPatrol
                 if (GlobalVar.crc16(mbuffer, length) == 0 && length == 12)
                 {
                     //原谅蛋疼的通信协议
-                    if (dev_crc == mbuffer[2] * 256 + mbuffer[3])
+                    if (crc == mbuffer[2] * 256 + mbuffer[3])
                     {
                         DevInfo.dev_patrol_chn = mbuffer[4] * 256 + mbuffer[5];
                         DevInfo.dev_patrol_sensors = mbuffer[6] * 256 + mbuffer[7];
@@ -304,7 +303,7 @@ namespace TempPatrol
                 else if ((GlobalVar.crc16(mbuffer, length) == 0) && (length >= 14))
                 {
                     //原谅蛋疼的通信协议
-                    if (dev_crc == mbuffer[2] * 256 + mbuffer[3])
+                    if (crc == mbuffer[2] * 256 + mbuffer[3])
                     {
                         DevInfo.dev_patrol_chn = mbuffer[4] * 256 + mbuffer[5];
                         DevInfo.dev_patrol_sensors = mbuffer[6] * 256 + mbuffer[7];
@@ -456,7 +455,7 @@ namespace TempPatrol
             // reinterpreted as an IEEE single. Example: 0x3F80, 0x0000 gives 1.0f.
             int tmpInt = (high << 16) + (low & 0xFFFF);
             byte[] tmpByte = BitConverter.GetBytes(tmpInt);
-            return BitConverter.ToSingle(tmpByte, 0); ;
+            return BitConverter.ToSingle(tmpByte, 0);
         }
         //读取次数单位的单位和格式信息
         public static bool serial_read_config(Modbus.Device.ModbusSerialMaster master)
@@ -570,7 +569,7 @@ namespace TempPatrol
                     // and still reports success.
                     for (int i = 0; i < (read_data_len / dev_conn_scb[Dev_Conn_index].data_len); i++)
                     {
-                        if ((int)(dev_conn_scb[Dev_Conn_index].data_len) == 1)
+                        if (dev_conn_scb[Dev_Conn_index].data_len == 1)
                         {
                             if (tbuffer[i] >= 32768)
                             {
@@ -584,7 +583,7 @@ namespace TempPatrol
                                 DevInfo.dev_data[conn_subpacket_index * 96 + i] = Convert.ToSingle(tbuffer[i]) / 10;
                             }
                         }
-                        else if ((int)(dev_conn_scb[Dev_Conn_index].data_len) == 2)
+                        else if (dev_conn_scb[Dev_Conn_index].data_len == 2)
                         {
                             if (dev_conn_scb[Dev_Conn_index].data_type == 0)
                             {

@@ -503,7 +503,7 @@ namespace TempPatrol.winform
                                         str += "OL";
                                     }
                                     else
-                                        str += Convert.ToSingle(t).ToString();
+                                        str += t.ToString();
                                     if (k < record_list[file].chn - 1)
                                     {
                                         str += ",";
