@@ -1610,7 +1610,7 @@ namespace TempPatrol
                 {
                     // A vertical drag moves the selected channels' ranges by the same fraction of
                     // their span that the mouse moved over the plot height.
-                    double ok = (double)(e.Y - previousLocation.Y) / formsPlot1.Plot.Height;
+                    double shift = (double)(e.Y - previousLocation.Y) / formsPlot1.Plot.Height;
                     previousLocation = e.Location;
                     int chn_index;
                     if(listView1.SelectedItems.Count <= 1)
@@ -1618,11 +1618,11 @@ namespace TempPatrol
                         chn_index = listview_get_select();
                         double ChartCurve_max = ChartCurve[chn_index].get_ymax();
                         double ChartCurve_min = ChartCurve[chn_index].get_ymin();
-                        if(ok != 0)
+                        if(shift != 0)
                         {
-                            ok = (ChartCurve_max - ChartCurve_min) * ok;
-                            ChartCurve_max += ok;
-                            ChartCurve_min += ok;
+                            shift = (ChartCurve_max - ChartCurve_min) * shift;
+                            ChartCurve_max += shift;
+                            ChartCurve_min += shift;
                             ChartCurve[chn_index].yAsix_set_val(ChartCurve_min, ChartCurve_max);
                             formsPlot1.Plot.YAxis.ManualTickPositions(ChartCurve[chn_index].yPose, ChartCurve[chn_index].yLabel);
                             formsPlot1.Refresh(false, false);
@@ -1637,9 +1637,9 @@ namespace TempPatrol
                             chn_index = listView1.SelectedItems[i].Index;
                             double ChartCurve_max = ChartCurve[chn_index].get_ymax();
                             double ChartCurve_min = ChartCurve[chn_index].get_ymin();
-                            double ok1 = (ChartCurve_max - ChartCurve_min) * ok;
-                            ChartCurve_max += ok1;
-                            ChartCurve_min += ok1;
+                            double chn_shift = (ChartCurve_max - ChartCurve_min) * shift;
+                            ChartCurve_max += chn_shift;
+                            ChartCurve_min += chn_shift;
                             ChartCurve[chn_index].yAsix_set_val(ChartCurve_min, ChartCurve_max);
                             formsPlot1.Plot.YAxis.ManualTickPositions(ChartCurve[chn_index].yPose, ChartCurve[chn_index].yLabel);
                         }
@@ -1681,15 +1681,15 @@ namespace TempPatrol
                     {
                         // Entered spacing is clamped to 15..mark_interval_max and rounded down to
                         // a multiple of 15, matching the wheel zoom steps.
-                        int ok = System.Convert.ToInt32(numericUpDown_axis_mux.Value);
-                        if(ok > his_chart_para.mark_interval_max)
-                            ok = his_chart_para.mark_interval_max;
-                        else if(ok <= 15)
-                            ok = 15;
-                        ok /= 15;
-                        ok *= 15;
-                        numericUpDown_axis_mux.Value = ok;
-                        Chart_change_mark(ok, 0);
+                        int mark_interval_new = System.Convert.ToInt32(numericUpDown_axis_mux.Value);
+                        if(mark_interval_new > his_chart_para.mark_interval_max)
+                            mark_interval_new = his_chart_para.mark_interval_max;
+                        else if(mark_interval_new <= 15)
+                            mark_interval_new = 15;
+                        mark_interval_new /= 15;
+                        mark_interval_new *= 15;
+                        numericUpDown_axis_mux.Value = mark_interval_new;
+                        Chart_change_mark(mark_interval_new, 0);
                         formsPlot1.Refresh(false, false);
                     }
                     catch { }
@@ -2070,26 +2070,26 @@ namespace TempPatrol
             str += "右边界:" + DevInfo.dt_file_all.Rows[x2][2 + ChartCurve[chn_index].curve_index].ToString() + "\n";
 
             double val = 0;
-            double mid = 0;
+            double mean = 0;
             double max = Convert.ToDouble(DevInfo.dt_file_all.Rows[x1][2 + ChartCurve[chn_index].curve_index]);
             double min = max;
             for(int i = x1; i <= x2; i++)
             {
                 val = Convert.ToDouble(DevInfo.dt_file_all.Rows[i][2 + ChartCurve[chn_index].curve_index]);
-                mid += val;
+                mean += val;
                 if(val > max)
                     max = val;
                 else if(val < min)
                     min = val;
             }
 
-            // The mid divides by the number of rows read, inclusive of both edges. Example: rows
+            // The mean divides by the number of rows read, inclusive of both edges. Example: rows
             // 10..19 divide by 10.
-            mid /= x2 - x1 + 1;
+            mean /= x2 - x1 + 1;
 
             str += "最大值:" + max.ToString("F2") + "\n";
             str += "最小值:" + min.ToString("F2") + "\n";
-            str += "平均值:" + mid.ToString("F2") + "\n";
+            str += "平均值:" + mean.ToString("F2") + "\n";
 
             Ann.Label = str;
 
